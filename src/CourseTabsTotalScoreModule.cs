@@ -1,6 +1,5 @@
 using Client.CourseTabs.TotalScore.Interface;
 using Client.CourseTabs.TotalScore.Service;
-using Client.Infrastructure.Interface;
 using Client.Infrastructure.Service;
 using Client.Infrastructure.ViewInterface;
 using Client.Infrastructure.ViewModel;
