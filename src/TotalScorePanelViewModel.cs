@@ -199,13 +199,12 @@ namespace Client.CourseTabs.TotalScore
         /// </summary>
         private async void UpdateCourseTotalScore()
         {
+            // Only one load runs at a time; a navigation during a load is ignored rather than
+            // queued.
+            if (IsBusy) return;
+            IsBusy = true;
             try
             {
-                // Only one load runs at a time; a navigation during a load is ignored rather than
-                // queued.
-                if (IsBusy) return;
-                IsBusy = true;
-
                 // Captured before the await so it can be compared with the course selected when
                 // the response arrives.
                 var currentCourseId = CurrentCourse.Model.Id;
