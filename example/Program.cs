@@ -1,5 +1,6 @@
 // The example host: does the shell's part and no more. It registers the shell's services, starts
-// the module, opens the tab and prints the rows once they are loaded.
+// the module, opens the tab and prints the rows once they are loaded, then
+// exports them to TotalScore.xlsx in the working directory.
 using System;
 using System.Threading;
 using Client.CourseTabs.TotalScore;
@@ -39,6 +40,7 @@ namespace Example
 
             foreach (StudentMarksViewModel row in panel.StudentStores)
                 Console.WriteLine("{0}\t{1}\t{2}\t{3}\t{4}", row.Model.StudentId, row.Model.StudentName, row.Grade, row.Score, row.FinalScore);
+            panel.ExportCommand.Execute(null);
         }
     }
 }

@@ -117,13 +117,22 @@ namespace Client.CourseTabs.TotalScore
             ExportCommand = new DelegateCommand(ExportToXlsx);
         }
         /// <summary>
-        /// 重新计算每一行
+        /// 重新计算每一行，并保存课程权重
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void _weighter_WeightChanged(object sender, EventArgs e)
+        async void _weighter_WeightChanged(object sender, EventArgs e)
         {
             ReCount();
+            try
+            {
+                await _totalScoreWebApiService.SetCourseWeight(CurrentCourse.Model.Id, _weighter.OrdWeight);
+            }
+            catch (Exception ex)
+            {
+                _clientReportingService.ReportError("保存成绩权重时发生了错误");
+                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel._weighter_WeightChanged>__________" + ex.Message.ToString());
+            }
         }
 
         /// <summary>

@@ -79,9 +79,10 @@ namespace Client.CourseTabs.TotalScore.Service
                 new KeyValuePair<string, string>("grade", grade.ToString()),
                 new KeyValuePair<string, string>("score", score.ToString()),
             });
-            var paramstring = await content.ReadAsStringAsync();
+            // Callers block on this task from the UI thread, so no continuation may wait for it.
+            var paramstring = await content.ReadAsStringAsync().ConfigureAwait(false);
             var seg = string.Format("{0}/{1}/?{2}", "MOOC/TotalScore", "SetStudentGradeScore", paramstring);
-            var message = await client.PostAsync(new Uri(baseuri, seg), null);
+            var message = await client.PostAsync(new Uri(baseuri, seg), null).ConfigureAwait(false);
             message.EnsureSuccessStatusCode();
         }
     }

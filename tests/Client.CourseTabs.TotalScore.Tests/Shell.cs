@@ -87,6 +87,16 @@ namespace Client.CourseTabs.TotalScore.Tests
             return panel;
         }
 
+        /// <summary>Opens the tab on these students and waits until they are loaded.</summary>
+        public TotalScorePanelViewModel Load(params StudentMarksRecord[] students)
+        {
+            Answer = request => Students(students);
+            var panel = OpenTab();
+            WaitForLoad(panel);
+            Answer = request => new HttpResponseMessage(HttpStatusCode.OK);
+            return panel;
+        }
+
         public static void WaitForLoad(TotalScorePanelViewModel panel)
         {
             Assert.True(SpinWait.SpinUntil(() => !panel.IsBusy, 5000));
