@@ -51,7 +51,11 @@ namespace Client.CourseTabs.TotalScore
         public ObservableCollection<object> StudentStores
         {
             get { return _studentStores; }
-            set { _studentStores = value; }
+            set
+            {
+                _studentStores = value;
+                RaisePropertyChanged(() => StudentStores);
+            }
         }
 
         /// <summary>
@@ -86,6 +90,7 @@ namespace Client.CourseTabs.TotalScore
             _clientReportingService = clientReportingService;
             _exporter = exporter;
             _courseCenterBusinessService = courseCenterBusinessService;
+            totalScorePanelViewModelInstance = this;
             // Subscribing here ties this panel to the weighter for its whole life, so every weight
             // change recalculates the rows.
             _weighter.WeightChanged += _weighter_WeightChanged;
@@ -313,8 +318,6 @@ namespace Client.CourseTabs.TotalScore
         {
             try
             {
-                // Swapping in a new collection instead of clearing raises no property change, so a
-                // binding to StudentStores keeps showing the earlier collection.
                 StudentStores = new ObservableCollection<object>();
 
                 totalNum = StudentStoresTemp.Count;
@@ -338,6 +341,7 @@ namespace Client.CourseTabs.TotalScore
                     studentIndex.FillWithModel(((dynamic)StudentStoresTemp[size * currentPage + i]).Model);
                     StudentStores.Add(studentIndex);
                 }
+                ReCount();
             }
             catch (Exception ex)
             {
