@@ -14,12 +14,10 @@ namespace Client.CourseTabs.TotalScore.Tests
         public void OpeningTheTabLoadsTheCourseMarksWithTheirFinalScores()
         {
             var shell = new Shell();
-            shell.Answer = request => Shell.Students(
+
+            var panel = shell.Load(
                 new StudentMarksRecord { StudentId = "s1", Grade = 90, Score = 80 },
                 new StudentMarksRecord { StudentId = "s2", Grade = 60, Score = 100 });
-
-            var panel = shell.OpenTab();
-            Shell.WaitForLoad(panel);
 
             Assert.Equal(HttpMethod.Get, shell.Requests.Single().Method);
             Assert.Equal(Shell.Base + "MOOC/TotalScore/GetCourse/?courseid=c1&termCode=2024-1", shell.Requests.Single().RequestUri.ToString());

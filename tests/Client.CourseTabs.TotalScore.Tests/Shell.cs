@@ -34,7 +34,7 @@ namespace Client.CourseTabs.TotalScore.Tests
         /// <summary>What the last export wrote: the headers, then one line of cells per row.</summary>
         public List<string[]> Exported;
         public Exception ExportFailure;
-        public Func<HttpRequestMessage, HttpResponseMessage> Answer = request => new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent("[]") };
+        public Func<HttpRequestMessage, HttpResponseMessage> Answer;
 
         public Shell()
         {
