@@ -214,9 +214,10 @@ namespace Client.CourseTabs.TotalScore
         private async void UpdateCourseTotalScore()
         {
             // Only one load runs at a time; a navigation during a load is ignored rather than
-            // queued.
+            // queued, and a course switched meanwhile is loaded when the running load ends.
             if (IsBusy) return;
             IsBusy = true;
+            var courseSwitched = false;
             try
             {
                 // Captured before the await so it can be compared with the course selected when
@@ -226,7 +227,8 @@ namespace Client.CourseTabs.TotalScore
 
                 StudentStores.Clear();
                 //处理控件未关闭，切换课程产生冲突
-                if (currentCourseId != CurrentCourse.Model.Id) return;
+                courseSwitched = currentCourseId != CurrentCourse.Model.Id;
+                if (courseSwitched) return;
 
                 foreach (var item in entries)
                 {
@@ -251,6 +253,7 @@ namespace Client.CourseTabs.TotalScore
                 // Runs on every exit path, including the early return for a changed course, so the
                 // busy flag is always released.
                 IsBusy = false;
+                if (courseSwitched) UpdateCourseTotalScore();
             }
         }
         #region 实现IBusy接口

@@ -2,7 +2,12 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading;
+using Client.Infrastructure.Service;
+using Client.Infrastructure.ServiceInterface;
+using Client.Infrastructure.ViewModel;
 using Client.CourseTabs.TotalScore.ViewModel;
+using Microsoft.Practices.ServiceLocation;
+using Model;
 using Model.WebApi;
 using Xunit;
 
@@ -62,6 +67,28 @@ namespace Client.CourseTabs.TotalScore.Tests
             release.Set();
             Shell.WaitForLoad(panel);
             Assert.Single(panel.StudentStores);
+        }
+
+        [Fact]
+        public void ACourseSwitchedDuringAPendingLoadIsLoadedWhenThatLoadEnds()
+        {
+            var shell = new Shell();
+            var release = new ManualResetEventSlim();
+            shell.Answer = request =>
+            {
+                var first = request.RequestUri.Query.Contains("courseid=c1");
+                if (first) release.Wait();
+                return Shell.Students(new StudentMarksRecord { StudentId = first ? "s1" : "s2" });
+            };
+
+            var panel = shell.OpenTab();
+            var courses = (CourseCenterBusinessService)ServiceLocator.Current.GetInstance<ICourseCenterBusinessService>();
+            courses.CurrentCourse = new CourseViewModel { Model = new CourseModel { Id = "c2", TermCode = "2024-1" } };
+            panel.OnTabNavigated();
+            release.Set();
+
+            Assert.True(SpinWait.SpinUntil(() => shell.Requests.Count == 2 && !panel.IsBusy, 5000));
+            Assert.Equal("s2", panel.StudentStores.Cast<StudentMarksViewModel>().Single().Model.StudentId);
         }
     }
 }
