@@ -338,11 +338,11 @@ namespace Client.CourseTabs.TotalScore
                     {
                         break;
                     }
-                    var studentIndex = ServiceLocator.Current.GetInstance<StudentMarksViewModel>();
+                    var student = ServiceLocator.Current.GetInstance<StudentMarksViewModel>();
                     // Builds a new row from each stored row's Model instead of reusing the stored
                     // object, so page rows and the full list are separate instances.
-                    studentIndex.FillWithModel(((dynamic)StudentStoresTemp[size * currentPage + i]).Model);
-                    StudentStores.Add(studentIndex);
+                    student.FillWithModel(((dynamic)StudentStoresTemp[size * currentPage + i]).Model);
+                    StudentStores.Add(student);
                 }
                 ReCount();
             }
