@@ -47,8 +47,7 @@ namespace Client.CourseTabs.TotalScore
             // Clearing first makes the sort single-column; only the clicked column orders the
             // rows.
             dataView.SortDescriptions.Clear();
-            SortDescription sd = new SortDescription(sortBy, direction);
-            dataView.SortDescriptions.Add(sd);
+            dataView.SortDescriptions.Add(new SortDescription(sortBy, direction));
             dataView.Refresh();
         }
 

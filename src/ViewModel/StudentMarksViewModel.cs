@@ -43,10 +43,9 @@ namespace Client.CourseTabs.TotalScore.ViewModel
             }
             set
             {
-                var task = _totalScoreWebApiService.SetStudentGradeScore(_courseCenterBusinessService.CurrentCourse.Model.Id, Model.StudentId, value, Model.Score);
                 // Blocks the calling thread, which is usually the UI thread, until the save
                 // finishes.
-                task.Wait();
+                _totalScoreWebApiService.SetStudentGradeScore(_courseCenterBusinessService.CurrentCourse.Model.Id, Model.StudentId, value, Model.Score).Wait();
                 Model.Grade = value;
                 // Coursework times OrdWeight plus exam times ExamWeight, e.g. 80 * 0.4 + 70 * 0.6
                 // = 74.
@@ -66,8 +65,7 @@ namespace Client.CourseTabs.TotalScore.ViewModel
             {
                 // Sends the stored coursework mark with the new exam mark, since the service takes
                 // both together.
-                var task = _totalScoreWebApiService.SetStudentGradeScore(_courseCenterBusinessService.CurrentCourse.Model.Id, Model.StudentId, Model.Grade, value);
-                task.Wait();
+                _totalScoreWebApiService.SetStudentGradeScore(_courseCenterBusinessService.CurrentCourse.Model.Id, Model.StudentId, Model.Grade, value).Wait();
                 Model.Score = value;
                 FinalScore = Model.Grade * _weighter.OrdWeight + Score * _weighter.ExamWeight;
                 RaisePropertyChanged(() => Score);
