@@ -136,7 +136,7 @@ namespace Client.CourseTabs.TotalScore
             catch (Exception ex)
             {
                 _clientReportingService.ReportError("保存成绩权重时发生了错误");
-                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel._weighter_WeightChanged>__________" + ex.Message.ToString());
+                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel._weighter_WeightChanged>__________" + ex.Message);
             }
         }
 
@@ -171,7 +171,7 @@ namespace Client.CourseTabs.TotalScore
                 _metroMessageBoxService.ShowTextMessage("目标文件正在被使用,导出失败");
                 // Only the exception message is logged; the user always sees the file-in-use text
                 // whatever the cause.
-                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel.ExportToXlsx>__________" + ex.Message.ToString());
+                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel.ExportToXlsx>__________" + ex.Message);
 
             }
         }
@@ -246,7 +246,7 @@ namespace Client.CourseTabs.TotalScore
             {
                 // The user sees a generic message while the log records the exception text.
                 _clientReportingService.ReportError("获取学生成绩列表时发生了错误");
-                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel.UpdateCourseTotalScore>__________" + ex.Message.ToString());
+                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel.UpdateCourseTotalScore>__________" + ex.Message);
             }
             finally
             {
@@ -348,7 +348,7 @@ namespace Client.CourseTabs.TotalScore
             }
             catch (Exception ex)
             {
-                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel.ResetStudents>__________" + ex.Message.ToString());
+                PublishLogger.LogCls.WriteLog(PublishLogger.LogCls.LogPath, "<TotalScorePanelViewModel.ResetStudents>__________" + ex.Message);
             }
         }
         #endregion 分页方法
